@@ -731,7 +731,7 @@ public class FolkManager : MonoBehaviour
                          && Time.realtimeSinceStartup <= tStart + time)
                     {
                         Folk.transform.position =
-                            Vector3.Lerp(a, b, (Time.realtimeSinceStartup - ts) * speed);
+                            Vector3.Lerp(a, b, (Time.realtimeSinceStartup - ts) / costTime);
 
                         GameObject gameobject = Instantiate(Mask, transform);
                         gameobject.transform.position = Folk.transform.position;
@@ -913,7 +913,7 @@ public class FolkManager : MonoBehaviour
 
         }
 
-        Folk.transform.position = start + new Vector3(ellipse.x, ellipse.z, ellipse.y);
+        Folk.transform.position = start + new Vector3(ellipse.x * Mathf.Cos(angle) + ellipse.y * Mathf.Sin(angle), ellipse.z, -ellipse.x * Mathf.Sin(angle) + ellipse.y * Mathf.Cos(angle));
 
         foreach (GameObject g in MaskList)
         {
