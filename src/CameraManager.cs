@@ -57,7 +57,7 @@ public class CameraManager : MonoBehaviour
             {
                 if (camera.transform.position.y >= 0.1f)
                 {
-                    camera.transform.RotateAround(folk.transform.position, Vector3.right, Time.deltaTime * vertRotateSpeed * deltaY);
+                    camera.transform.RotateAround(folk.transform.position, camera.transform.right, Time.deltaTime * vertRotateSpeed * deltaY);
                 }
             }
         }

@@ -50,11 +50,13 @@ public class Expander : MonoBehaviour
     {
         if (bit > 0)
         {
-            ShrinkBtn.GetComponent<Image>().sprite = MagnifyImg;
+            ShrinkBtn.GetComponent<Image>().sprite = ShrinkImg;
+            isShrink = true;
         }
         else
         {
-            ShrinkBtn.GetComponent<Image>().sprite = ShrinkImg;
+            ShrinkBtn.GetComponent<Image>().sprite = MagnifyImg;
+            isShrink = false;
         }
     }
 

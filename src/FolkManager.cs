@@ -814,7 +814,7 @@ public class FolkManager : MonoBehaviour
         while (Time.realtimeSinceStartup <= ts + costTime)
         {
             Folk.transform.position =
-                Vector3.Lerp(a, b, (Time.realtimeSinceStartup - ts) * speed);
+                Vector3.MoveTowards(a, b, (Time.realtimeSinceStartup - ts) * speed);
 
             GameObject gameobject = Instantiate(Mask, transform);
             gameobject.transform.position = Folk.transform.position;
@@ -954,6 +954,9 @@ public class FolkManager : MonoBehaviour
             text.text = string.Empty;
         }
     }
+
+    private ChangeLanguage replayText;
+
     /// <summary>
     /// title Action UI 界面的文字显示
     /// </summary>
@@ -962,9 +965,11 @@ public class FolkManager : MonoBehaviour
         if (!string.IsNullOrEmpty(key))
         {
             SetText(i, text1, a, key, b, c, d, e);
-            // Every call adds another handler and none are ever removed, so each language change
-            // replays all earlier texts in order. The last one added decides what is shown.
-            LanguageManager.Instance.ChangeLangeuageEvent += () => { SetText(i, text1, a, key, b, c, d, e); };
+            // Only the last text is kept to show again on a language change; the one before it is
+            // unsubscribed.
+            LanguageManager.Instance.ChangeLangeuageEvent -= replayText;
+            replayText = () => { SetText(i, text1, a, key, b, c, d, e); };
+            LanguageManager.Instance.ChangeLangeuageEvent += replayText;
         }
     }
 

@@ -142,6 +142,9 @@ public class JobTests : SceneTest
         Assert.Equal(-0.5f, lowest, 0.03);
         Wait(1.5f);
         Assert.Equal(0, Folk.position.y);
+        Send("FolkBounce", "1.5");
+        Wait(1.75f);
+        Assert.Equal(-0.23f, Folk.position.y, 0.03);
     }
 
     [Fact]
@@ -274,6 +277,13 @@ public class JobTests : SceneTest
         Input.SetAxis("Mouse ScrollWheel", 0.1f);
         Wait(1f / Engine.FrameRate);
         Near(3.25f, 2, 0, Camera.position);
+        Input.SetAxis("Mouse ScrollWheel", 0);
+        Input.SetAxis("Mouse X", 0);
+        Input.SetAxis("Mouse Y", 0.2f);
+        Input.SetMouseButton(0, true);
+        Wait(0.25f);
+        Input.SetMouseButton(0, false);
+        Near(2.47f, 2.91f, 0, Camera.position);
         Vector3 toFolk = Folk.position - Camera.position;
         Near(toFolk.x / toFolk.magnitude, toFolk.y / toFolk.magnitude, toFolk.z / toFolk.magnitude, Camera.rotation * Vector3.forward);
     }
@@ -308,9 +318,9 @@ public class JobTests : SceneTest
         Assert.Equal("MagnifyImg", shrink.sprite.name);
         Send("PlatformUpdateScreenState", "full", "Expander");
         Assert.Equal("ShrinkImg", shrink.sprite.name);
-        Send("PlatformSetFullScreen", "1", "Expander");
-        Assert.Equal("MagnifyImg", shrink.sprite.name);
         Send("PlatformSetFullScreen", "0", "Expander");
+        Assert.Equal("MagnifyImg", shrink.sprite.name);
+        Send("PlatformSetFullScreen", "1", "Expander");
         Assert.Equal("ShrinkImg", shrink.sprite.name);
     }
 

@@ -43,6 +43,12 @@ namespace UnityEngine
             return a + (b - a) * t;
         }
 
+        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+        {
+            float distance = Distance(current, target);
+            return distance <= maxDistanceDelta ? target : current + (target - current) * (maxDistanceDelta / distance);
+        }
+
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     }
 

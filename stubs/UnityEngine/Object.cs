@@ -135,6 +135,8 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
+        public Vector3 right => rotation * Vector3.right;
+
         public Matrix4x4 localToWorldMatrix => new Matrix4x4(System.Numerics.Matrix4x4.CreateFromQuaternion(rotation.value)
             * System.Numerics.Matrix4x4.CreateTranslation(position.x, position.y, position.z));
 
