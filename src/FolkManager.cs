@@ -105,7 +105,7 @@ public class FolkManager : MonoBehaviour
         // 隐藏旋转中心
         CenterPoint.SetActive(false);
 
-        SetLangeageType(1, ActionText, 0, "standby", 0f, 0f, 0f, 0f);
+        SetLanguageText(1, ActionText, 0, "standby", 0f, 0f, 0f, 0f);
 
         ActionUpButton.onClick.AddListener(() =>
         {
@@ -182,7 +182,7 @@ public class FolkManager : MonoBehaviour
         }
         catch
         {
-            SetLangeageType(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
+            SetLanguageText(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
         }
     }
 
@@ -219,33 +219,33 @@ public class FolkManager : MonoBehaviour
             case "front":
                 goal += new Vector3(sin, 0, cos);
                 // The shown values are scaled by 100, so 1 unit is shown as 100.
-                SetLangeageType(1, ActionText, 0, "flyfoward", action.distance * 100, action.speed * 100, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "flyfoward", action.distance * 100, action.speed * 100, 0f, 0f);
                 break;
 
             case "back":
                 goal += new Vector3(-sin, 0, -cos);
-                SetLangeageType(1, ActionText, 0, "flyback", action.distance * 100, action.speed * 100, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "flyback", action.distance * 100, action.speed * 100, 0f, 0f);
                 break;
 
             case "left":
                 goal += new Vector3(-cos, 0, sin);
-                SetLangeageType(1, ActionText, 0, "flytoleft", action.distance * 100, action.speed * 100, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "flytoleft", action.distance * 100, action.speed * 100, 0f, 0f);
 
 
                 break;
             case "right":
                 goal += new Vector3(cos, 0, -sin);
-                SetLangeageType(1, ActionText, 0, "flytoright", action.distance * 100, action.speed * 100, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "flytoright", action.distance * 100, action.speed * 100, 0f, 0f);
 
                 break;
             case "up":
                 goal += new Vector3(0, action.distance, 0);
-                SetLangeageType(1, ActionText, 0, "flyup", action.distance * 100, action.speed * 100, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "flyup", action.distance * 100, action.speed * 100, 0f, 0f);
 
                 break;
             case "down":
                 goal -= new Vector3(0, action.distance, 0);
-                SetLangeageType(1, ActionText, 0, "flydown", action.distance * 100, action.speed * 100, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "flydown", action.distance * 100, action.speed * 100, 0f, 0f);
 
                 break;
             // An unknown direction leaves goal at start. The coroutine still waits out the full
@@ -291,7 +291,7 @@ public class FolkManager : MonoBehaviour
         }
         catch
         {
-            SetLangeageType(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
+            SetLanguageText(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
         }
     }
 
@@ -302,7 +302,7 @@ public class FolkManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        SetLangeageType(1, ActionText, 0, "flystraight", move.x * 100, move.y * 100, move.z * 100, move.speed*100);
+        SetLanguageText(1, ActionText, 0, "flystraight", move.x * 100, move.y * 100, move.z * 100, move.speed*100);
 
         busy = true;
         UpdateBusy(busy);
@@ -354,7 +354,7 @@ public class FolkManager : MonoBehaviour
         }
         catch
         {
-            SetLangeageType(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
+            SetLanguageText(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
         }
 
     }
@@ -370,7 +370,7 @@ public class FolkManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        SetLangeageType(0, ActionText, rotate.clockwise, "rotate", rotate.degree, 0, 0, 0);
+        SetLanguageText(0, ActionText, rotate.clockwise, "rotate", rotate.degree, 0, 0, 0);
 
         busy = true;
         UpdateBusy(busy);
@@ -413,7 +413,7 @@ public class FolkManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        SetLangeageType(1, ActionText, 0, "takeoff", 0, 0, 0, 0);
+        SetLanguageText(1, ActionText, 0, "takeoff", 0, 0, 0, 0);
         busy = true;
         UpdateBusy(busy);
         float tStart = Time.realtimeSinceStartup;
@@ -450,7 +450,7 @@ public class FolkManager : MonoBehaviour
         // until the hover text shows.
         yield return new WaitForSeconds(1.5f);
 
-        SetLangeageType(1, ActionText, 0, "hovering", 0, 0, 0, 0);
+        SetLanguageText(1, ActionText, 0, "hovering", 0, 0, 0, 0);
 
         busy = false;
         UpdateBusy(busy);
@@ -472,7 +472,7 @@ public class FolkManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        SetLangeageType(1, ActionText, 0, "land", 0, 0, 0, 0);
+        SetLanguageText(1, ActionText, 0, "land", 0, 0, 0, 0);
         busy = true;
         UpdateBusy(busy);
         float tStart = Time.realtimeSinceStartup;
@@ -511,7 +511,7 @@ public class FolkManager : MonoBehaviour
 
         busy = false;
 
-        SetLangeageType(1, ActionText, 0, "standby", 0, 0, 0, 0);
+        SetLanguageText(1, ActionText, 0, "standby", 0, 0, 0, 0);
 
         UpdateBusy(busy);
 
@@ -532,7 +532,7 @@ public class FolkManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        SetLangeageType(1, ActionText, 0, "hover", hoverTime, 0, 0, 0);
+        SetLanguageText(1, ActionText, 0, "hover", hoverTime, 0, 0, 0);
 
         busy = true;
         UpdateBusy(busy);
@@ -552,7 +552,7 @@ public class FolkManager : MonoBehaviour
         }
         catch
         {
-            SetLangeageType(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
+            SetLanguageText(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
         }
     }
 
@@ -563,7 +563,7 @@ public class FolkManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        SetLangeageType(1, ActionText, 0, "surroundingflight", Mathf.RoundToInt(radius * 100), 0, 0, 0);
+        SetLanguageText(1, ActionText, 0, "surroundingflight", Mathf.RoundToInt(radius * 100), 0, 0, 0);
 
         busy = true;
         UpdateBusy(busy);
@@ -642,7 +642,7 @@ public class FolkManager : MonoBehaviour
             case "front":
                 axis = Vector3.right;
 
-                SetLangeageType(1, ActionText, 0, "flipforward", 0, 0f, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "flipforward", 0, 0f, 0f, 0f);
 
                 break;
             case "back":
@@ -650,16 +650,16 @@ public class FolkManager : MonoBehaviour
                 // directions.
                 axis = Vector3.left;
 
-                SetLangeageType(1, ActionText, 0, "flipback", 0, 0f, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "flipback", 0, 0f, 0f, 0f);
 
                 break;
             case "left":
                 axis = Vector3.forward;
-                SetLangeageType(1, ActionText, 0, "turnleft", 0, 0f, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "turnleft", 0, 0f, 0f, 0f);
                 break;
             case "right":
                 axis = Vector3.back;
-                SetLangeageType(1, ActionText, 0, "turnright", 0, 0f, 0f, 0f);
+                SetLanguageText(1, ActionText, 0, "turnright", 0, 0f, 0f, 0f);
                 break;
 
             default:
@@ -700,7 +700,7 @@ public class FolkManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        SetLangeageType(1, ActionText,0, "bouncemode", time, 0, 0, 0);
+        SetLanguageText(1, ActionText,0, "bouncemode", time, 0, 0, 0);
 
         busy = true;
         UpdateBusy(busy);
@@ -845,7 +845,7 @@ public class FolkManager : MonoBehaviour
         }
         catch
         {
-            SetLangeageType(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
+            SetLanguageText(1, ActionText, 0, "STRING_CMD_ERROR", 0, 0f, 0f, 0f);
         }
 
     }
@@ -857,7 +857,7 @@ public class FolkManager : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        SetLangeageType(0, ActionText, ellipse.clockwise, "curveflying", ellipse.x * 100, ellipse.y * 100, ellipse.z * 100, ellipse.speed * 100);
+        SetLanguageText(0, ActionText, ellipse.clockwise, "curveflying", ellipse.x * 100, ellipse.y * 100, ellipse.z * 100, ellipse.speed * 100);
 
         busy = true;
         UpdateBusy(busy);
@@ -926,26 +926,24 @@ public class FolkManager : MonoBehaviour
 
     #endregion
 
-    private void SetText(int i, Text text, int a, string key, float b, float c, float d, float e)
+    private void SetText(int mode, Text text, int clockwise, string key, float arg0, float arg1, float arg2, float arg3)
     {
-        string text1;
         // A missing key clears the text instead of showing the raw key.
-        if(LanguageManager.Instance.dict.TryGetValue(key, out text1))
+        if(LanguageManager.Instance.dict.TryGetValue(key, out string format))
         {
-            if (i == 0)
+            if (mode == 0)
             {
-                string text2;
-                // Mode 0 puts the localized direction word before the format text, and clockwise
-                // is used only when a is exactly 1.
-                LanguageManager.Instance.dict.TryGetValue(a == 1 ? "clockwise" : "counterclockwise", out text2);
+                // Mode 0 puts the localized direction word before the format text, and the word
+                // "clockwise" is used only when clockwise is exactly 1.
+                LanguageManager.Instance.dict.TryGetValue(clockwise == 1 ? "clockwise" : "counterclockwise", out string direction);
                 // The format string takes up to four numbers in the slots {0} to {3}.
-                text.text = string.Format(text2 + text1, b, c, d, e);
+                text.text = string.Format(direction + format, arg0, arg1, arg2, arg3);
             }
             else
             {
-                if (i == 1)
+                if (mode == 1)
                 {
-                    text.text = string.Format(text1, b, c, d, e);
+                    text.text = string.Format(format, arg0, arg1, arg2, arg3);
                 }
             }
         }
@@ -960,16 +958,16 @@ public class FolkManager : MonoBehaviour
     /// <summary>
     /// title Action UI 界面的文字显示
     /// </summary>
-    private void SetLangeageType(int i, Text text1, int a, string key, float b, float c, float d, float e)
+    private void SetLanguageText(int mode, Text text, int clockwise, string key, float arg0, float arg1, float arg2, float arg3)
     {
         if (!string.IsNullOrEmpty(key))
         {
-            SetText(i, text1, a, key, b, c, d, e);
+            SetText(mode, text, clockwise, key, arg0, arg1, arg2, arg3);
             // Only the last text is kept to show again on a language change; the one before it is
             // unsubscribed.
-            LanguageManager.Instance.ChangeLangeuageEvent -= replayText;
-            replayText = () => { SetText(i, text1, a, key, b, c, d, e); };
-            LanguageManager.Instance.ChangeLangeuageEvent += replayText;
+            LanguageManager.Instance.ChangeLanguageEvent -= replayText;
+            replayText = () => { SetText(mode, text, clockwise, key, arg0, arg1, arg2, arg3); };
+            LanguageManager.Instance.ChangeLanguageEvent += replayText;
         }
     }
 

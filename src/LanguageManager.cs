@@ -21,7 +21,7 @@ public class LanguageManager : MonoBehaviour
     }
     XmlDocument xmldoc;
     XmlNode info;
-    public event ChangeLanguage ChangeLangeuageEvent;
+    public event ChangeLanguage ChangeLanguageEvent;
     public void Awake()
     {
         instance = this;
@@ -79,7 +79,7 @@ public class LanguageManager : MonoBehaviour
                     {
                         // A throwing listener is swallowed, and listeners after it in the
                         // invocation list are skipped.
-                        ChangeLangeuageEvent?.Invoke();
+                        ChangeLanguageEvent?.Invoke();
                     }
                     catch
                     {
@@ -91,7 +91,7 @@ public class LanguageManager : MonoBehaviour
                     GetLanguageContent(Language.chinese);
                     try
                     {
-                        ChangeLangeuageEvent?.Invoke();
+                        ChangeLanguageEvent?.Invoke();
                     }
                     catch
                     {
@@ -103,7 +103,7 @@ public class LanguageManager : MonoBehaviour
                     GetLanguageContent(Language.traditionalchinese);
                     try
                     {
-                        ChangeLangeuageEvent?.Invoke();
+                        ChangeLanguageEvent?.Invoke();
                     }
                     catch
                     {
