@@ -384,12 +384,12 @@ public class FolkManager : MonoBehaviour
         float last = Time.realtimeSinceStartup;
         while (Time.realtimeSinceStartup <= tStart + costTime)
         {
-            float tmp = Time.realtimeSinceStartup;
+            float now = Time.realtimeSinceStartup;
 
             // Each frame turns by elapsed time times rate, so the total does not depend on frame
             // rate. clockwise (1 or -1) sets the sign.
-            Folk.transform.Rotate(Vector3.up, rotateSpeed * (tmp - last) * rotate.clockwise);
-            last = tmp;
+            Folk.transform.Rotate(Vector3.up, rotateSpeed * (now - last) * rotate.clockwise);
+            last = now;
 
             yield return null;
         }
@@ -590,9 +590,9 @@ public class FolkManager : MonoBehaviour
         while (Time.realtimeSinceStartup <= tStart + costTime)
         {
 
-            float tmp = Time.realtimeSinceStartup;
-            Folk.transform.RotateAround(circle, Vector3.up, rotateSpeed * (tmp - last));
-            last = tmp;
+            float now = Time.realtimeSinceStartup;
+            Folk.transform.RotateAround(circle, Vector3.up, rotateSpeed * (now - last));
+            last = now;
             GameObject gameobject = Instantiate(Mask, transform);
             gameobject.transform.position = Folk.transform.position;
             MaskList.Add(gameobject);
@@ -672,10 +672,10 @@ public class FolkManager : MonoBehaviour
 
         while (Time.realtimeSinceStartup <= tStart + costTime)
         {
-            float tmp = Time.realtimeSinceStartup;
+            float now = Time.realtimeSinceStartup;
 
-            Folk.transform.Rotate(axis, flipSpeed * (tmp - last));
-            last = tmp;
+            Folk.transform.Rotate(axis, flipSpeed * (now - last));
+            last = now;
             yield return null;
         }
         Folk.transform.eulerAngles = start;

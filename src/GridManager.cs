@@ -6,13 +6,13 @@ public class GridManager : MonoBehaviour
     private Material material;
     const int xGridGate = 1;
     const int yGridGate = 1;
-    private GameObject gameObject;
+    private GameObject grid;
     public Camera camera;
 
     void Start()
     {
         material = new Material(shader);
-        gameObject = new GameObject("Grid");
+        grid = new GameObject("Grid");
     }
 
     void OnPostRender()
@@ -25,7 +25,7 @@ public class GridManager : MonoBehaviour
         GL.PushMatrix();
         // The grid is drawn in the local space of a fresh object at the origin, so it covers world
         // -10..10 on x and z.
-        GL.MultMatrix(gameObject.transform.localToWorldMatrix);
+        GL.MultMatrix(grid.transform.localToWorldMatrix);
         GL.Begin(GL.QUADS);
         // A faint quad fills the floor under the lines.
         GL.Color(new Color(1, 1, 1, 0.1f));
