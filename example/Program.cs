@@ -1,5 +1,5 @@
 // The start: builds the scene, runs the engine's frames, and takes the page's messages, the clicks and the
-// input devices from the lines on standard input (shared/DESIGN.md, "The example's lines").
+// input devices from the lines on standard input (the README lists them).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

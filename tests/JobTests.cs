@@ -5,12 +5,12 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/DESIGN.md, sent as the page, the UI or the devices send it.
+/// One test for each thing the program does, sent as the page, the UI or the devices send it.
 /// </summary>
 public class JobTests : SceneTest
 {
     [Fact]
-    public void J01_TakeoffRisesLevelToOneLeavingATrailThenHovers()
+    public void TakeoffRisesLevelToOneLeavingATrailThenHovers()
     {
         Folk.eulerAngles = new Vector3(0, 30, 0);
         Send("FolkTakeoff");
@@ -28,7 +28,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J02_LandDescendsAtHalfAUnitASecond()
+    public void LandDescendsAtHalfAUnitASecond()
     {
         Send("FolkTakeoff");
         Wait(3);
@@ -42,7 +42,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J03_FlyFrontTheDistanceAtTheSpeed()
+    public void FlyFrontTheDistanceAtTheSpeed()
     {
         Send("FolkTakeoff");
         Wait(3);
@@ -55,7 +55,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J04_StraightFlightTakesZAsHeight()
+    public void StraightFlightTakesZAsHeight()
     {
         Send("FolkMove", "{\"x\":1,\"y\":1,\"z\":0.5,\"speed\":1}");
         Assert.Equal(Say("flystraight", 100, 100, 50, 100), Action);
@@ -66,7 +66,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J05_TurnChangesTheYawByTheSignedDegree()
+    public void TurnChangesTheYawByTheSignedDegree()
     {
         Send("FolkRotate", "{\"clockwise\":1,\"degree\":90}");
         Assert.Equal(Say("clockwise+rotate", 90), Action);
@@ -81,7 +81,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J06_HoverStaysBusyForTheTime()
+    public void HoverStaysBusyForTheTime()
     {
         Send("FolkHover", "2");
         Assert.Equal(Say("hover", 2), Action);
@@ -93,7 +93,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J07_CircleLapsAroundTheCentreAheadAndComesBack()
+    public void CircleLapsAroundTheCentreAheadAndComesBack()
     {
         GameObject centre = scene.Objects["CenterPoint"];
         Assert.False(centre.activeSelf);
@@ -111,7 +111,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J08_FlipTurnsOnceRestoresThePoseAndStaysBusy()
+    public void FlipTurnsOnceRestoresThePoseAndStaysBusy()
     {
         Send("FolkFlip", "front");
         Assert.Equal(Say("flipforward"), Action);
@@ -127,7 +127,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J09_BounceSwingsUpAndDownAndEndsAtItsStart()
+    public void BounceSwingsUpAndDownAndEndsAtItsStart()
     {
         Send("FolkBounce", "3");
         Assert.Equal(Say("bouncemode", 3), Action);
@@ -148,7 +148,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J10_CurveFliesHalfAnEllipseToTheOffset()
+    public void CurveFliesHalfAnEllipseToTheOffset()
     {
         Send("FolkEllipse", "{\"clockwise\":1,\"x\":-1,\"y\":-1,\"z\":0,\"speed\":1}");
         Assert.Equal(Say("clockwise+curveflying", -100, -100, 0, 100), Action);
@@ -159,7 +159,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J11_CommandsSentWhileOneRunsWaitAndRunInOrder()
+    public void CommandsSentWhileOneRunsWaitAndRunInOrder()
     {
         Send("FolkAction", "{\"direction\":\"up\",\"distance\":1,\"speed\":1}");
         Send("FolkAction", "{\"direction\":\"front\",\"distance\":1,\"speed\":1}");
@@ -177,7 +177,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J12_CommandThatDoesNotParseShowsTheError()
+    public void CommandThatDoesNotParseShowsTheError()
     {
         foreach (string method in new[] { "FolkAction", "FolkMove", "FolkRotate", "FolkEllipse", "FolkAround" })
         {
@@ -191,7 +191,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J13_StopDropsTheQueueAndLands()
+    public void StopDropsTheQueueAndLands()
     {
         Send("FolkTakeoff");
         Send("FolkAction", "{\"direction\":\"front\",\"distance\":1,\"speed\":1}");
@@ -205,7 +205,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J14_QuitByMessageOrEscapeEndsTheProgram()
+    public void QuitByMessageOrEscapeEndsTheProgram()
     {
         foreach (string quit in new[] { "FolkManager PlatformQuit", "key Escape 0.1" })
         {
@@ -218,7 +218,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J15_PositionReadoutShowsXZYInCentimetres()
+    public void PositionReadoutShowsXZYInCentimetres()
     {
         Send("FolkMove", "{\"x\":1,\"y\":0.5,\"z\":0.25,\"speed\":1}");
         Wait(0.1f);
@@ -228,7 +228,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J16_LanguageSwitchShowsTheLastActionAgain()
+    public void LanguageSwitchShowsTheLastActionAgain()
     {
         Send("FolkHover", "2");
         Send("LanguageState", "Eng", "LanguageManager");
@@ -245,7 +245,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J17_DemoButtonsRunTheirSequences()
+    public void DemoButtonsRunTheirSequences()
     {
         scene.Get<Button>("ActionUp").onClick.Invoke();
         Wait(13);
@@ -262,7 +262,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J18_CameraPansOrbitsAndZoomsLookingAtTheAircraft()
+    public void CameraPansOrbitsAndZoomsLookingAtTheAircraft()
     {
         Input.SetKey(KeyCode.UpArrow, true);
         Wait(0.5f);
@@ -289,7 +289,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J19_GridDrawsAFloorQuadAndTwentyOneLinesEachWay()
+    public void GridDrawsAFloorQuadAndTwentyOneLinesEachWay()
     {
         GL.Primitive[] quads = GL.drawn.Where(p => p.mode == GL.QUADS).ToArray();
         GL.Primitive[] lines = GL.drawn.Where(p => p.mode == GL.LINES).ToArray();
@@ -305,7 +305,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J20_PlatformPanelHidesAndSetsTheIcons()
+    public void PlatformPanelHidesAndSetsTheIcons()
     {
         Assert.False(scene.Objects["Expander"].activeSelf);
         Image play = scene.Get<Image>("Play");
