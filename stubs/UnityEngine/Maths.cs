@@ -46,7 +46,7 @@ namespace UnityEngine
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             float distance = Distance(current, target);
-            return distance <= maxDistanceDelta ? target : current + (target - current) * (maxDistanceDelta / distance);
+            return distance <= maxDistanceDelta ? target : Lerp(current, target, maxDistanceDelta / distance);
         }
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
